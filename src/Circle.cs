@@ -70,13 +70,13 @@ public class Circle : MonoBehaviour
         {
             if(knife!=null)
             {
-                knife.transform.SetParent(ObjectPool.instance.transform);
+                knife.transform.SetParent(ObjectPool._instance.transform);
                 knife.gameObject.Recycle();
             }
         }
         foreach(Coin coin in _AllCoin)
         {
-            coin.transform.SetParent(ObjectPool.instance.transform);
+            coin.transform.SetParent(ObjectPool._instance.transform);
             coin.gameObject.Recycle();
         }
         this.gameObject.Recycle();

@@ -90,6 +90,7 @@ public class MainMenu : MonoBehaviour
 
         _instance = this;
         _CoroGetGift = StartCoroutine(_GiftTimeCoutDown(TimeGift));
+        if (TimeGift <= 0) _CoroGetGift = null; // the countdown already ended inside StartCoroutine
 
         //Stage and score
         _TxtBestStage.text = "Stage:" + Func.instance.StageBest.ToString();
