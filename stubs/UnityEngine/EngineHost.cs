@@ -1,7 +1,7 @@
 // The engine stand-in's frame loop and the host's entry points (not Unity's API): register and load
 // scenes, run frames for a time, press the mouse for one frame, reset everything between runs.
-// A frame runs Start for newly active scripts, the physics steps, Update, coroutines, Invoke, then
-// scene activation, as the engine does; an exception thrown by a script is printed and the frame goes on.
+// A frame runs scene loading, Start for newly active scripts, the physics steps, Update, coroutines,
+// then Invoke, as the engine does; an exception thrown by a script is printed and the frame goes on.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -85,6 +85,7 @@ namespace UnityEngine
         internal static void Frame()
         {
             frameCount++;
+            UnityEngine.SceneManagement.SceneManager.Tick();
             Time.deltaTime = FrameTime * Time.timeScale;
             time += Time.deltaTime;
             MonoBehaviour[] all = components.OfType<MonoBehaviour>().ToArray();
@@ -106,7 +107,6 @@ namespace UnityEngine
                 invokes.Remove(invoke);
                 if (invoke.target) Call(invoke.target, invoke.method);
             }
-            UnityEngine.SceneManagement.SceneManager.Tick();
         }
 
         static bool Runs(MonoBehaviour mb) => !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy;
