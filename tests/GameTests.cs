@@ -146,3 +146,92 @@ public class GameTests
         Assert.Equal(1, Func.instance.Rate);
     }
 }
+
+public class MoreGameTests
+{
+    [Fact]
+    public void Challenges_TheLevelRisesAfterFiveCirclesAndTheEndShowsItWithTheBestChallengeScore()
+    {
+        var play = new Play();
+        play.Start(seed: 2);
+        Assert.Contains("TxtStage: Level 1", play.Do("click BtnClaim Click", "click BtnChallenges PlayGameChallenges"));
+        play.BeatTheBoss();
+        play.Do("click BtnContinueBossDF ContinueBossDF", "wait 1");
+        Assert.Equal("Level 2", Text("TxtStage"));
+        Assert.Equal(2, Func.instance.LevelCurrentModeChallenges);
+
+        string score = Text("TxtScore");
+        play.ThrowAtKnife();
+        string end = play.Do("wait 3", "click BtnNoThank NoThank");
+        Assert.Contains("TxtStageEndGame: Level 2", end);
+        Assert.Contains("TxtScoreEndGame: " + score, end);
+        Assert.Equal(int.Parse(score), Func.instance.ScoreBestChallenges);
+        Assert.Equal("Score:" + score, Text("TxtBestScoreChallenges"));
+    }
+
+    [Fact]
+    public void ReplayAndHome_StartAFreshGameOrGoBackToTheMainMenu()
+    {
+        var play = new Play();
+        play.Start();
+        play.Do("click BtnClaim Click", "click BtnPlay PlayGame");
+        play.Lose();
+        string replay = play.Do("click BtnReplay ReplayGame");
+        Assert.Contains("closed: PnlEndGame", replay);
+        Assert.Contains("TxtScore: 0", replay);
+        Assert.Contains("TxtStage: Stage  1", replay);
+        Assert.DoesNotContain(EngineHost.Objects, o => o.activeInHierarchy && o.GetComponent<Knife>() != null && o.transform.parent == Current.transform);
+
+        play.Lose();
+        string home = play.Do("click BtnHome BackHome");
+        Assert.Contains("opened: PnlUIMainMenu", home);
+        Assert.False(Shown("PnlGamePlay") || Shown("PnlUIGamePlay") || Shown("PnlEndGame"));
+    }
+
+    [Fact]
+    public void Panels_SettingShopBackgroundAndVipOpenAndClose()
+    {
+        var play = new Play();
+        play.Start();
+        play.Do("click BtnClaim Click");
+        Assert.Contains("opened: PnlSetting", play.Do("click BtnSetting Setting"));
+        Assert.Contains("closed: PnlSetting", play.Do("click BtnCloseSetting Setting"));
+        Assert.Contains("opened: PnlShopBG", play.Do("click BtnShopBG ShowShopBG"));
+        Assert.Contains("closed: PnlShopBG", play.Do("click BtnCloseShopBG ShowShopBG"));
+        Assert.Contains("opened: PnlVip", play.Do("click BtnVip ShowPnlVip", "wait 0.5"));
+        Assert.Contains("closed: PnlVip", play.Do("click BtnCloseVip UnShowPnlVip", "wait 0.5"));
+    }
+
+    [Fact]
+    public void KnifeShop_ShowsLockedKnivesSellsARandomOneAndTheSelectedKnifeIsThrown()
+    {
+        var play = new Play().Saved(("Coin", 300));
+        play.Start();
+        play.Do("click BtnClaim Click");
+        string shop = play.Do("click BtnShopKnife ShowShopKnife");
+        Assert.Contains("SprKnife0 [Knife0]", shop);
+        Assert.Contains("Selected0 [Select]", shop);
+        Assert.Contains("SprKnife1 [Knife1Lock]", shop);
+        Assert.Contains("TxtVip8: VIP", shop);
+        Assert.DoesNotContain("TxtVip1:", shop);
+
+        Assert.Contains("SprKnifeShow [Knife3Lock]", play.Do("click BtnKnife3 Click"));
+        Assert.Equal(0, Func.instance.CurrentWeapon);
+
+        string bought = play.Do("click BtnBuyKnife BuyRandomKnife");
+        int id = Func.instance.Weapon.Single(k => k != 0);
+        Assert.InRange(id, 1, 7);
+        Assert.Contains("TxtCoin: 75", bought);
+        Assert.Contains("SprKnife" + id + " [Knife" + id + "]", bought);
+        play.Do("click BtnBuyKnife BuyRandomKnife");
+        Assert.Equal(2, Func.instance.Weapon.Count);
+        Assert.Equal(75, Func.instance.Coin);
+
+        string selected = play.Do("click BtnKnife" + id + " Click");
+        Assert.Contains("Selected" + id + " [Select]", selected);
+        Assert.DoesNotContain("Selected0 [Select]", selected);
+        Assert.Contains("KnifeBar [Knife" + id + "]", play.Do("click BtnCloseShop ShowShopKnife", "click BtnPlay PlayGame"));
+        play.Throw();
+        Assert.Contains(EngineHost.Objects, o => o.GetComponent<Knife>()?.ID == id && o.transform.parent == Current.transform);
+    }
+}

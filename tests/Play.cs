@@ -110,4 +110,19 @@ class Play
         Assert.True(circle.Health <= 0, "health " + circle.Health + " continue " + Shown("PnlContinue") + " stage " + Text("TxtStage") + " " + string.Join(",", On<Knife>().Select(k => Angle(k).ToString("0"))));
         Do("wait 0.5");
     }
+
+    /// <summary>Breaks the five circles up to the boss, and waits for the boss-defeated panel.</summary>
+    public void BeatTheBoss()
+    {
+        for (int circle = 1; circle <= 5; circle++) Break();
+        Do("wait 3");
+    }
+
+    /// <summary>From a new game: a knife, then a knife on it, and no thanks to continuing.</summary>
+    public string Lose()
+    {
+        Throw();
+        ThrowAtKnife();
+        return Do("wait 3", "click BtnNoThank NoThank");
+    }
 }
