@@ -50,6 +50,7 @@ class Play
     public static T Field<T>(object target, string name) =>
         (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
 
+    public static GamePlayCTl GamePlay => Obj("PnlGamePlay").GetComponent<GamePlayCTl>();
     public static Circle Current => Field<Circle>(GamePlayCTl._instance, "_CircleCurrent");
     static bool Holding => !Field<bool>(GamePlayCTl._instance, "_isHaveKnife");
 
