@@ -1,7 +1,7 @@
 // Stand-in for the rest of the Unity engine that the scripts call: Time, Input, Random, Debug,
 // PlayerPrefs (a file under persistentDataPath), Application, Handheld, LayerMask, WWW (file:// from
-// disk, http(s) from the config-server replacement folder), Texture2D, Sprite, and the state-only
-// components (Camera, AudioSource, Light, ParticleSystem, TrailRenderer) that keep what is set on them.
+// disk, http(s) from the config-server replacement folder, empty when it can't be had), Texture2D,
+// Sprite, and the state-only components (Camera, AudioSource, Light, ParticleSystem, TrailRenderer).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -89,7 +89,6 @@ namespace UnityEngine
     public class WWW : YieldInstruction, IDisposable
     {
         public byte[] bytes { get; } = new byte[0];
-        public string error { get; }
         public bool isDone => true;
         public string text => Encoding.UTF8.GetString(bytes);
 
@@ -100,7 +99,6 @@ namespace UnityEngine
             string path = uri.IsFile ? uri.LocalPath
                 : EngineHost.ServerFolder == null ? null : Path.Combine(EngineHost.ServerFolder, uri.Host, uri.AbsolutePath.TrimStart('/'));
             if (path != null && File.Exists(path)) bytes = File.ReadAllBytes(path);
-            else error = "Cannot resolve destination host";
         }
 
         public void LoadImageIntoTexture(Texture2D texture)
@@ -122,8 +120,7 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Rect rect { get; private set; }
-        public Texture2D texture { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { rect = rect };
     }
 
     public class Material : Object { }
@@ -131,9 +128,7 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
+        public void Play() { }
         public void PlayOneShot(AudioClip clip) { }
     }
 
@@ -157,8 +152,7 @@ namespace UnityEngine
     {
         public Color startColor = Color.white;
         public float duration = 1;
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
+        public void Play() { }
     }
 
     /// <summary>The Android Java bridge: there is no Java VM here, so it fails as it does off Android.</summary>
