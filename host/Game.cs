@@ -25,11 +25,8 @@ namespace Host
             if (seed.HasValue) UnityEngine.Random.InitState(seed.Value);
             Scenes.Register();
             EngineHost.LoadScene(0);
-            while (EngineHost.Objects.Any(o => o.name == "Loading"))
-            {
+            for (EngineHost.Run(EngineHost.FrameTime); EngineHost.Objects.Any(o => o.name == "Loading"); EngineHost.Run(EngineHost.FrameTime))
                 Console.Write(Screen(false));
-                EngineHost.Run(EngineHost.FrameTime);
-            }
             EngineHost.Run(1);
         });
 

@@ -160,7 +160,8 @@ namespace UnityEngine
                 if (f.GetValue(c) != null) continue;
                 if (t == typeof(string)) f.SetValue(c, "");
                 else if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
-                else if (!t.IsSubclassOf(typeof(Object)) && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+                else if ((t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+                    || (!t.IsSubclassOf(typeof(Object)) && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false)))
                     f.SetValue(c, Activator.CreateInstance(t, true));
             }
         }
