@@ -117,7 +117,7 @@ public class Knife : MonoBehaviour
     }
     IEnumerator RecyCle(float time,GameObject gb)
     {
-        yield return new WaitForSeconds(1);
+        yield return new WaitForSeconds(time);
         gb.Recycle();
     }
     public void SpawnWhenSetAngle()
@@ -184,6 +184,7 @@ public class Knife : MonoBehaviour
         if (_rigi == null)
         {
             _rigi = GetComponent<Rigidbody>();
+            _collider = GetComponent<Collider>();
         }
         _rigi.isKinematic = false;
         float speed = UnityEngine.Random.Range(-45f, 45f);

@@ -162,11 +162,30 @@ public class ServicesTests
     }
 
     [Fact]
-    public void CrossPromotion_WithoutTheConfigServerShowsNothingAndNothingFails()
+    public void CrossPromotion_WithoutTheConfigServerOrItsFilesShowsNothingAndNothingFails()
     {
         string screen = new Play().Start(server: false);
         Assert.DoesNotContain("SprBanner", screen);
         Assert.DoesNotContain("PnlVideo", screen);
         Assert.Empty(EngineHost.Errors);
+
+        // A list without this app, then a list whose promoted app's files are not on the server yet.
+        string server = Path.Combine(Path.GetTempPath(), "knifefruit-tests", System.Guid.NewGuid().ToString()), list = server + "/config.example/appdata.txt";
+        Directory.CreateDirectory(server + "/config.example");
+        File.WriteAllText(list, File.ReadAllText(Server + "/config.example/appdata.txt").Replace("com.lormetix.knifefruit", "com.example.other"));
+        var play = new Play();
+        Assert.DoesNotContain("SprBanner", play.Game.Start(1, play.Data, server));
+        Assert.Empty(EngineHost.Errors);
+
+        File.Copy(Server + "/config.example/appdata.txt", list, true);
+        screen = play.Game.Start(1, play.Data, server);
+        Assert.DoesNotContain("SprBanner", screen);
+        Assert.DoesNotContain("video plays", screen);
+        Assert.False(File.Exists(play.Data + "/fruitslice.mp4"));
+        Assert.Empty(EngineHost.Errors);
+
+        Directory.CreateDirectory(server + "/config.example/promo");
+        foreach (string file in Directory.GetFiles(Server + "/config.example/promo")) File.Copy(file, server + "/config.example/promo/" + Path.GetFileName(file));
+        Assert.Contains("video plays: " + play.Data + "/", play.Game.Start(1, play.Data, server));
     }
 }

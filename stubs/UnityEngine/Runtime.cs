@@ -91,6 +91,8 @@ namespace UnityEngine
         public byte[] bytes { get; } = new byte[0];
         public bool isDone => true;
         public string text => Encoding.UTF8.GetString(bytes);
+        /// <summary>Null when the answer was read; else why not, and the answer is empty.</summary>
+        public string error { get; } = "404 Not Found";
 
         /// <summary>Reads the whole answer at once: a file:// address from disk, an http(s) address from ServerFolder/host/path.</summary>
         public WWW(string url)
@@ -98,7 +100,8 @@ namespace UnityEngine
             Uri uri = new Uri(url);
             string path = uri.IsFile ? uri.LocalPath
                 : EngineHost.ServerFolder == null ? null : Path.Combine(EngineHost.ServerFolder, uri.Host, uri.AbsolutePath.TrimStart('/'));
-            if (path != null && File.Exists(path)) bytes = File.ReadAllBytes(path);
+            if (path == null) error = "Cannot resolve destination host";
+            else if (File.Exists(path)) { bytes = File.ReadAllBytes(path); error = null; }
         }
 
         public void LoadImageIntoTexture(Texture2D texture)

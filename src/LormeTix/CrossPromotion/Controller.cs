@@ -200,8 +200,11 @@ namespace LormeTix.CrossPromotion
 			{
 				loader.GetText(getURL, (result) => 
 				{
-					if (!string.IsNullOrEmpty(result))
+					// A reply that comes after the list is ready changes nothing. An earlier reply's
+					// entries are replaced by this one's.
+					if (!string.IsNullOrEmpty(result) && !isReady)
 					{
+						allAppData.Clear();
 						JSONArray rootNode = JSON.Parse(result) as JSONArray;
 
 						foreach (JSONNode childNode in rootNode)
@@ -218,7 +221,7 @@ namespace LormeTix.CrossPromotion
 						{
 							// The promotion list follows JSON order. Contains stops the same entry
 							// object from being added twice.
-							if (myAppData.IsPromote(data.packageName) && !promotionAppData.Contains(data))
+							if (myAppData != null && myAppData.IsPromote(data.packageName) && !promotionAppData.Contains(data))
 							{
 								promotionAppData.Add(data);
 							}
@@ -243,8 +246,11 @@ namespace LormeTix.CrossPromotion
 
 						metadataReady.Invoke(ShowingPackage);	
 						// Only the current app's assets are downloaded. The others load when the
-						// rotation reaches them.
-						GetAppResources();
+						// rotation reaches them. A list that promotes nothing for this app has none.
+						if (isReady)
+						{
+							GetAppResources();
+						}
 					}
 				});
 				yield return new WaitForSeconds(30);

@@ -8,7 +8,7 @@ using System.Collections;
 namespace LormeTix.CrossPromotion
 {
 	/// <summary>
-	/// Downloads with WWW coroutines. A callback runs only when its request finishes, and never for
+	/// Downloads with WWW coroutines. A callback runs only when its request succeeds, and never for
 	/// an empty URL.
 	/// </summary>
 	public class Loader : MonoBehaviour
@@ -77,7 +77,7 @@ namespace LormeTix.CrossPromotion
 				using(WWW www = new WWW(url)) 
 				{
 					yield return www;
-					if (www.isDone && www != null)
+					if (www.isDone && www != null && string.IsNullOrEmpty(www.error))
 					{
 						callback(www);
 					}

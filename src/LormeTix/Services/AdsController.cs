@@ -140,7 +140,12 @@ namespace LormeTix.Services
 
 		public bool IsRewardAdLoaded()
 		{
-			return FacebookAudienceNetwork.IsRewardedReady() || UnityAds.IsRewardedReady();
+			// As ShowRewarded: Mediation shows AdMob alone, Off shows nothing.
+			if (rewardAdType == AdType.Mediation)
+			{
+				return Admob.IsRewardedReady();
+			}
+			return rewardAdType != AdType.Off && (Admob.IsRewardedReady() || FacebookAudienceNetwork.IsRewardedReady() || UnityAds.IsRewardedReady());
 		}
 
 		public void ShowBanner()
@@ -324,8 +329,8 @@ namespace LormeTix.Services
 		}
 
 		/// <summary>
-		/// The callback is skipped for an empty URL, so LoadAdsConfig never calls back in that
-		/// case.
+		/// The callback is skipped for an empty URL or a failed request, so LoadAdsConfig never
+		/// calls back in those cases.
 		/// </summary>
 		IEnumerator loadFileFromURL(string url, System.Action<WWW> callback)
 		{
@@ -334,7 +339,7 @@ namespace LormeTix.Services
 				using(WWW www = new WWW(url)) 
 				{
 					yield return www;
-					if (www.isDone && www != null)
+					if (www.isDone && www != null && string.IsNullOrEmpty(www.error))
 					{
 						callback(www);
 					}
