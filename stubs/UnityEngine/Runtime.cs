@@ -1,7 +1,8 @@
 // Stand-in for the rest of the Unity engine that the scripts call: Time, Input, Random, Debug,
 // PlayerPrefs (a file under persistentDataPath), Application, Handheld, LayerMask, WWW (file:// from
-// disk, http(s) from the config-server replacement folder, empty when it can't be had), Texture2D,
-// Sprite, and the state-only components (Camera, AudioSource, Light, ParticleSystem, TrailRenderer).
+// disk, http(s) from the config-server replacement folder, empty with an error when it can't be had),
+// Texture2D, Sprite, and the state-only components (Camera, AudioSource, Light, ParticleSystem,
+// TrailRenderer).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -92,7 +93,7 @@ namespace UnityEngine
         public bool isDone => true;
         public string text => Encoding.UTF8.GetString(bytes);
         /// <summary>Null when the answer was read; else why not, and the answer is empty.</summary>
-        public string error { get; } = "404 Not Found";
+        public string error { get; }
 
         /// <summary>Reads the whole answer at once: a file:// address from disk, an http(s) address from ServerFolder/host/path.</summary>
         public WWW(string url)
@@ -101,7 +102,8 @@ namespace UnityEngine
             string path = uri.IsFile ? uri.LocalPath
                 : EngineHost.ServerFolder == null ? null : Path.Combine(EngineHost.ServerFolder, uri.Host, uri.AbsolutePath.TrimStart('/'));
             if (path == null) error = "Cannot resolve destination host";
-            else if (File.Exists(path)) { bytes = File.ReadAllBytes(path); error = null; }
+            else if (File.Exists(path)) bytes = File.ReadAllBytes(path);
+            else error = "404 Not Found";
         }
 
         public void LoadImageIntoTexture(Texture2D texture)
