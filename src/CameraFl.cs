@@ -22,9 +22,7 @@ public class CameraFl : MonoBehaviour
         if(_Target!=null)
         {
             _newPosi=Vector3.SmoothDamp(transform.position, new Vector3(_Target.position.x, _Target.position.y+12.5f, -21.07f),ref _Velocity,_time);
-            Vector3 _p=_newPosi;
-            Vector3 _p1=transform.position;
-            transform.position=_p;
+            transform.position=_newPosi;
         }
     }
     public void Set(Vector3 Posifrom,Vector3 Posito,Vector3 RoatFrom,Vector3 RoatTo,float duration)

@@ -169,8 +169,8 @@ public class GamePlayCTl : MonoBehaviour
             case Mode.Normal:
                 if (turn % 5 == 0)
                 {
-                    int ID = (int)UnityEngine.Random.Range(1, 21);
-                    int TypeConfig = (int)UnityEngine.Random.Range(1, 11);
+                    int ID = UnityEngine.Random.Range(1, 21);
+                    int TypeConfig = UnityEngine.Random.Range(1, 11);
                     if (_Stage == 5)
                     {
 
@@ -1126,10 +1126,10 @@ public class GamePlayCTl : MonoBehaviour
     {
         _PnlBossDF.SetActive(true);
         PlayTween(_AllTweenBossDF);
-        _CoinUCanGet = (int)UnityEngine.Random.Range(5, 9);
+        _CoinUCanGet = UnityEngine.Random.Range(5, 9);
         _TxtCoinUGet.text = "You got " + _CoinUCanGet;
         MainMenu._instance.SetCoin(_CoinUCanGet);
-        _XCoin = (int)UnityEngine.Random.Range(2, 5);
+        _XCoin = UnityEngine.Random.Range(2, 5);
         _TxtXCoin.text = "+" + _XCoin * _CoinUCanGet;
         BtnXCoin.SetActive(true);
     }
@@ -1167,14 +1167,14 @@ public class GamePlayCTl : MonoBehaviour
     {
         if (Func.instance.Sound == 1)
         {
-            _audioSource2.PlayOneShot(_SoundKhen[(int)UnityEngine.Random.Range(0, _SoundKhen.Count)]);
+            _audioSource2.PlayOneShot(_SoundKhen[UnityEngine.Random.Range(0, _SoundKhen.Count)]);
         }
     }
     public void PlaySoundChe()
     {
         if (Func.instance.Sound == 1)
         {
-            _audioSource2.PlayOneShot(_SoundChe[(int)UnityEngine.Random.Range(0, _SoundChe.Count)]);
+            _audioSource2.PlayOneShot(_SoundChe[UnityEngine.Random.Range(0, _SoundChe.Count)]);
         }
     }
 

@@ -17,13 +17,11 @@ namespace LormeTix.CrossPromotion
 
 		public void GetText(string url, Action<string> callback)
 		{
-			string parsedText = string.Empty;
 			StartCoroutine(loadFileFromURL(url, (result) => 
 			{
-				parsedText = result.text;
 				if (callback != null)
 				{
-					callback(parsedText);
+					callback(result.text);
 				}
 			}));
 		}

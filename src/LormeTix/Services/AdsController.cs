@@ -316,14 +316,12 @@ namespace LormeTix.Services
 
 		private void LoadAdsConfig(string url, System.Action<string> callback)
 		{
-			string parsedText = string.Empty;
 			Debug.Log(url);
 			StartCoroutine(loadFileFromURL(url, (result) => 
 			{
-				parsedText = result.text;
 				if (callback != null)
 				{
-					callback(parsedText);
+					callback(result.text);
 				}
 			}));
 		}
