@@ -19,32 +19,32 @@ public class BtnPack : MonoBehaviour
     }
     public void Click()
     {
-        UnityStringEvent unity = new UnityStringEvent();
-        unity.AddListener(result => {
+        UnityStringEvent purchasedEvent = new UnityStringEvent();
+        purchasedEvent.AddListener(result => {
             Unlock();
         });
-        string str = "default";
+        string productId = "default";
         switch (ID)
         {
             case 1:
-                str ="knife_pack_1_099";
+                productId ="knife_pack_1_099";
                 break;
             case 2:
-                str ="knife_pack_2_199";
+                productId ="knife_pack_2_199";
                 break;
             case 3:
-                str ="knife_pack_3_299";
+                productId ="knife_pack_3_299";
                 break;
             case 4:
-                str ="knife_pack_4_499";
+                productId ="knife_pack_4_499";
                 break;
         }
-        BridgeController.instance.PurchaseProduct(str, unity);
+        BridgeController.instance.PurchaseProduct(productId, purchasedEvent);
     }
     void Unlock()
     {
-        List<int> EventPack = Func.instance.AllKnifePackShop(ID);
-        foreach (int id in EventPack)
+        List<int> knifeInPack = Func.instance.AllKnifePackShop(ID);
+        foreach (int id in knifeInPack)
         {
             ShopKnife._instance.UnlockWithID(id);
         }

@@ -113,8 +113,8 @@ public class Circle : MonoBehaviour
             {
                 item.part.SetActive(true);
                 item._Rigi.isKinematic=false;
-                Vector3 ac=new Vector3(UnityEngine.Random.Range(-90,90),UnityEngine.Random.Range(-90,90),UnityEngine.Random.Range(-90,90));
-                item._Rigi.angularVelocity=ac;
+                Vector3 angular=new Vector3(UnityEngine.Random.Range(-90,90),UnityEngine.Random.Range(-90,90),UnityEngine.Random.Range(-90,90));
+                item._Rigi.angularVelocity=angular;
                 float posix=0;
                 float posiz=0;
                 if(_PartBreak1.IndexOf(item)==0)
@@ -130,9 +130,9 @@ public class Circle : MonoBehaviour
                    posix=UnityEngine.Random.Range(-1f,-0.1f);
                    posiz=UnityEngine.Random.Range(0f,1.1f);
                 }
-                 Vector3 _Torque=new Vector3(posix*800,UnityEngine.Random.Range(1f,2f)*150,posiz*800);
+                 Vector3 _Force=new Vector3(posix*800,UnityEngine.Random.Range(1f,2f)*150,posiz*800);
                 
-                item._Rigi.AddForce(_Torque,ForceMode.Impulse);
+                item._Rigi.AddForce(_Force,ForceMode.Impulse);
                 item._Rigi.gameObject.layer=20;
             }
             break;
@@ -141,8 +141,8 @@ public class Circle : MonoBehaviour
             {
                 item.part.SetActive(true);
                 item._Rigi.isKinematic=false;
-                Vector3 ac=new Vector3(UnityEngine.Random.Range(-90,90),UnityEngine.Random.Range(-90,90),UnityEngine.Random.Range(-90,90));
-                item._Rigi.angularVelocity=ac;
+                Vector3 angular=new Vector3(UnityEngine.Random.Range(-90,90),UnityEngine.Random.Range(-90,90),UnityEngine.Random.Range(-90,90));
+                item._Rigi.angularVelocity=angular;
                 float posix=0;
                 float posiz=0;
                   if(_PartBreak2.IndexOf(item)==0)
@@ -158,9 +158,9 @@ public class Circle : MonoBehaviour
                 {
                    posix=posiz=UnityEngine.Random.Range(-1f,-0.1f);
                 }
-                Vector3 _Torque=new Vector3(posix*800,UnityEngine.Random.Range(1f,2f)*150,posiz*800);
+                Vector3 _Force=new Vector3(posix*800,UnityEngine.Random.Range(1f,2f)*150,posiz*800);
                 
-                item._Rigi.AddForce(_Torque,ForceMode.Impulse);
+                item._Rigi.AddForce(_Force,ForceMode.Impulse);
                 item._Rigi.gameObject.layer=20;
             }
             break;

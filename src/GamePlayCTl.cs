@@ -88,7 +88,7 @@ public class GamePlayCTl : MonoBehaviour
 
     private List<UISprite> _AllKnifeBar = new List<UISprite>();
     private List<UISprite> _AllKnifeBarDF = new List<UISprite>();
-    private float TimeSetECECECECEC = 3;
+    private float DurationFirstStages = 3;
     private int HeathBar;
 
     #endregion
@@ -373,8 +373,8 @@ public class GamePlayCTl : MonoBehaviour
         if (_Turn <= 5 && _curentAnimationCurve != _TurnNormal[0]._animationCurve && _Stage <= 3 && !_IsBonus)
         {
             _curentAnimationCurve = _TurnNormal[0]._animationCurve;
-            TimeSetECECECECEC -= 0.2f;
-            _currentTimeTween = TimeSetECECECECEC;
+            DurationFirstStages -= 0.2f;
+            _currentTimeTween = DurationFirstStages;
             if (_currentTimeTween < 2)
             {
                 _currentTimeTween = 2;
@@ -695,7 +695,7 @@ public class GamePlayCTl : MonoBehaviour
             _GridParent.transform.localPosition = _GridParentDF.transform.localPosition = new Vector2(674f, -238f);
         }
 
-        TimeSetECECECECEC = 3;// set thời gian cho 3-5turn đầu của ngẫu nhiên
+        DurationFirstStages = 3;// set thời gian cho 3-5turn đầu của ngẫu nhiên
         PlayTween(ALltweenWhenStart);
     }
 

@@ -67,7 +67,7 @@ public class Knife : MonoBehaviour
             }
             ParticleSystem eff = _EffectHitKnife.Spawn(ObjectPool._instance.transform, contact.point);
             eff.Play();
-            StartCoroutine(RecyCle(eff.duration, eff.gameObject));
+            StartCoroutine(RecycleAfter(eff.duration, eff.gameObject));
             Recycle();
             GamePlayCTl._instance.PlaySoundChe();
             GamePlayCTl._instance.Lose();
@@ -115,7 +115,7 @@ public class Knife : MonoBehaviour
 
         }
     }
-    IEnumerator RecyCle(float time,GameObject gb)
+    IEnumerator RecycleAfter(float time,GameObject gb)
     {
         yield return new WaitForSeconds(time);
         gb.Recycle();

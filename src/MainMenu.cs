@@ -565,7 +565,7 @@ public class MainMenu : MonoBehaviour
         _audioSource.PlayOneShot(_SoundButton);
     }
 
-    private IEnumerator _ecec()
+    private IEnumerator _InstantiateTestLoop()
     {
         while (true)
         {

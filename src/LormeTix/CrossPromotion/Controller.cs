@@ -264,9 +264,9 @@ namespace LormeTix.CrossPromotion
 		bool CheckAppInstallation(string bundleId)
 		{
 			bool returns = false;
-			AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject ca = up.GetStatic<AndroidJavaObject>("currentActivity");
-			AndroidJavaObject packageManager = ca.Call<AndroidJavaObject>("getPackageManager");
+			AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+			AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+			AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
 			AndroidJavaObject launchIntent = null;
 
 			try 

@@ -242,7 +242,7 @@ namespace LormeTix.Services
 		/// Logs a ViewedContent app event whenever a rewarded ad starts, except on the Mediation
 		/// path.
 		/// </summary>
-		public void LogMovideoandroidEvent()
+		public void LogRewardedVideoEvent()
         {
             Facebook.Unity.FB.LogAppEvent(
             Facebook.Unity.AppEventName.ViewedContent);
@@ -261,51 +261,51 @@ namespace LormeTix.Services
                 case AdType.Admob:
                     if (Admob.ShowRewarded(onCompletedEvent))
                     {
-                        LogMovideoandroidEvent();
+                        LogRewardedVideoEvent();
                         return true;
                     }
                     else if (FacebookAudienceNetwork.ShowRewarded(onCompletedEvent))
                     {
-                        LogMovideoandroidEvent();
+                        LogRewardedVideoEvent();
                         return true;
                     }
                     else if (UnityAds.ShowRewarded(onCompletedEvent))
                     {
-                        LogMovideoandroidEvent();
+                        LogRewardedVideoEvent();
                         return true;
                     }
                     break;
                 case AdType.AudienceNetwork:
                     if (FacebookAudienceNetwork.ShowRewarded(onCompletedEvent))
                     {
-                        LogMovideoandroidEvent();
+                        LogRewardedVideoEvent();
                         return true;
                     }
                     else if (Admob.ShowRewarded(onCompletedEvent))
                     {
-                        LogMovideoandroidEvent();
+                        LogRewardedVideoEvent();
                         return true;
                     }
                     else if (UnityAds.ShowRewarded(onCompletedEvent))
                     {
-                        LogMovideoandroidEvent();
+                        LogRewardedVideoEvent();
                         return true;
                     }
                     break;
                 case AdType.UnityAds:
                     if (UnityAds.ShowRewarded(onCompletedEvent))
                     {
-                        LogMovideoandroidEvent();
+                        LogRewardedVideoEvent();
                         return true;
                     }
                     else if (Admob.ShowRewarded(onCompletedEvent))
                     {
-                        LogMovideoandroidEvent();
+                        LogRewardedVideoEvent();
                         return true;
                     }
                     else if (FacebookAudienceNetwork.ShowRewarded(onCompletedEvent))
                     {
-                        LogMovideoandroidEvent();
+                        LogRewardedVideoEvent();
                         return true;
                     }
                     break;
