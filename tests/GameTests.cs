@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>The game and menu jobs, each run from the host as a user runs it.</summary>
+/// <summary>The game and menu features, each run from the host as a user runs it.</summary>
 public class GameTests
 {
     static int OtherDay => DateTime.Now.Day % 28 + 1;

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>The rules of the game's own classes that the jobs rest on.</summary>
+/// <summary>The rules of the game's own classes that the features rest on.</summary>
 public class RulesTests
 {
     [Fact]
